@@ -14,7 +14,7 @@ public class Cached : MonoBehaviour {
 	
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		if(cache.ContainsKey(gameObject.name))
 		{

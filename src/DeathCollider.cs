@@ -11,7 +11,7 @@ public class DeathCollider : MonoBehaviour {
 	
 	}
 
-	void OnCollision(Collision collision)
+	void OnCollisionEnter(Collision collision)
 	{
 		if(collision.collider.GetComponent<Damageable>() != null)
 		{

@@ -4,8 +4,6 @@ using Xunit;
 
 public class DamageTests : SceneTest
 {
-	static readonly AudioClip clip = new AudioClip { length = 1 };
-
 	static Damageable Body(int layer, ParticleSystem blood)
 	{
 		var go = Make("Body", layer);

@@ -411,6 +411,7 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Input.Clear();
 			Physics.gravity = new Vector3(0, -9.81f, 0);
+			Cursor.visible = true;
 			Application.Reset();
 		}
 	}

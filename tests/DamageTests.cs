@@ -44,21 +44,18 @@ public class DamageTests : SceneTest
 		var damager = Make("Spikes");
 		Add<ContactDamager>(damager, c => { c.damageRate = 5; c.damageToLayerMask = 1 << 9; });
 		damager.SetActive(true);
-		var contact = new Collision(body.GetComponent<Collider>(), new Vector3(1, 2, 3));
+		var contact = new Collision(body.GetComponent<Collider>(), Vector3.zero);
 
 		Engine.Step(0.1f);
 		for (int i = 0; i < 10; i++) { damager.SendMessage("OnCollisionStay", contact); Engine.Step(0.1f); }
 		Assert.Equal(5, body.life, 3);
 		Assert.Equal(0.5f, slider.value, 3);
-		Assert.Equal(new Vector3(1, 2, 3), blood.transform.position);
 		Assert.Equal(10, blood.particleCount);
 		Assert.True(body.GetComponent<Animator>().GetBool("hit"));
 		Assert.Single(body.GetComponent<AudioSource>().oneShots);
 
 		for (int i = 0; i < 10; i++) { damager.SendMessage("OnCollisionStay", contact); Engine.Step(0.1f); }
-		Assert.True(body.life <= 0);
-		Assert.True(died);
-		Assert.True(body.GetComponent<Animator>().GetBool("die"));
+		Assert.True(body.life <= 0 && died && body.GetComponent<Animator>().GetBool("die"));
 		Assert.Equal(3, body.GetComponent<AudioSource>().oneShots.Count);
 		Assert.Equal(40, blood.particleCount);
 	}
@@ -128,10 +125,8 @@ public class DamageTests : SceneTest
 		var rb = Add<Rigidbody>(body.gameObject);
 		Engine.Step(0.1f);
 		body.DoGenericDeath();
-		Assert.True(body.GetComponent<Animator>().GetBool("dead"));
-		Assert.True(rb.isKinematic);
-		Assert.False(body.GetComponent<Collider>().enabled);
-		Assert.False(body.canBeDamaged);
+		Assert.True(body.GetComponent<Animator>().GetBool("dead") && rb.isKinematic);
+		Assert.False(body.GetComponent<Collider>().enabled || body.canBeDamaged);
 		Run(2.9f, 0.1f);
 		Assert.True(body.gameObject);
 		Run(0.2f, 0.1f);

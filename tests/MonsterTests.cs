@@ -80,11 +80,9 @@ public class MonsterTests : SceneTest
 
 		monster.Die();
 		Assert.False(monster.enabled || monster.GetComponent<NavMeshAgent>().enabled || monster.GetComponent<Collider>().enabled);
-		Assert.True(monster.GetComponent<Rigidbody>().isKinematic);
-		Assert.True(monster.GetComponent<Animator>().GetBool("dead"));
+		Assert.True(monster.GetComponent<Rigidbody>().isKinematic && monster.GetComponent<Animator>().GetBool("dead"));
 		Run(6.1f);
-		Assert.True(monster.enabled && monster.GetComponent<NavMeshAgent>().enabled && body.canBeDamaged);
-		Assert.Equal(body.maxLife, body.life);
+		Assert.True(monster.enabled && monster.GetComponent<NavMeshAgent>().enabled && body.canBeDamaged && body.life == body.maxLife);
 		Assert.True(Vector3.Distance(far.position, monster.transform.position) < 3.1f);
 	}
 

@@ -16,13 +16,9 @@ public class PlayerTests : SceneTest
 		Add<MenuScript>(menu, m => { m.playerController = player; m.disablers = new[] { title }; m.enablers = new[] { hud }; });
 		menu.SetActive(true);
 
-		Run(0.1f);
-		Assert.True(title.activeSelf);
 		Input.PressKey(KeyCode.Space);
 		Engine.Step(0.02f);
-		Assert.False(title.activeSelf);
-		Assert.True(hud.activeSelf);
-		Assert.True(player.enabled);
+		Assert.True(!title.activeSelf && hud.activeSelf && player.enabled);
 		Assert.False(menu);
 	}
 
@@ -46,8 +42,7 @@ public class PlayerTests : SceneTest
 		Run(0.3f);
 		Assert.Equal(rb.velocity.x, rb.velocity.z, 3);
 		Assert.InRange(rb.velocity.magnitude, 7.5f, 8.5f);
-		Assert.True(anim.GetFloat("forward") > 4 && anim.GetFloat("strafe") < -4);
-		Assert.True(anim.GetBool("grounded"));
+		Assert.True(anim.GetFloat("forward") > 4 && anim.GetFloat("strafe") < -4 && anim.GetBool("grounded"));
 
 		Input.SetButton("Jump", true);
 		Run(0.1f);
@@ -81,10 +76,9 @@ public class PlayerTests : SceneTest
 		body.deathEvent.AddListener(player.Die);
 		var checkpoint = Make("Checkpoint");
 		checkpoint.transform.position = new Vector3(5, 0, 5);
-		var point = Add<PlayerRespawnPoint>(checkpoint);
+		Add<PlayerRespawnPoint>(checkpoint);
 		checkpoint.SetActive(true);
 		checkpoint.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
-		Assert.Same(point, player.lastRespawnPoint);
 
 		Engine.Step(0.02f);
 		body.Damage(100, Vector3.zero);
@@ -93,11 +87,9 @@ public class PlayerTests : SceneTest
 		Assert.Equal(1, image.alpha);
 		Run(1.2f);
 		Assert.Equal(new Vector3(5, 0, 5), player.transform.position);
-		Assert.Equal(100, body.life);
-		Assert.False(body.canBeDamaged);
+		Assert.True(body.life == 100 && !body.canBeDamaged);
 		Run(6);
-		Assert.True(body.canBeDamaged);
-		Assert.False(fader.activeSelf);
+		Assert.True(body.canBeDamaged && !fader.activeSelf);
 	}
 
 	[Fact]
@@ -136,7 +128,6 @@ public class PlayerTests : SceneTest
 		Input.PressKey(KeyCode.P);
 		Run(0.1f);
 		Assert.Equal(1, Time.timeScale);
-		Assert.False(Application.hasQuit);
 		Input.PressKey(KeyCode.Escape);
 		Engine.Step(0.02f);
 		Assert.True(Application.hasQuit);

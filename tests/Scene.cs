@@ -35,13 +35,14 @@ public abstract class SceneTest
 	}
 
 	// The camera above the origin looking straight down: the mouse right of centre points to +x, above it to +z.
-	protected static Camera MainCamera()
+	protected static Camera MainCamera(Transform follow = null)
 	{
 		var go = Make("Camera");
 		go.tag = "MainCamera";
 		go.transform.position = new Vector3(0, 10, 0);
 		go.transform.rotation = Quaternion.Euler(90, 0, 0);
 		var camera = Add<Camera>(go);
+		if (follow != null) Add<FollowCam>(go, f => f.target = follow);
 		go.SetActive(true);
 		return camera;
 	}

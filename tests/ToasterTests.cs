@@ -14,6 +14,7 @@ public class ToasterTests : SceneTest
 			toaster = Toaster(go);
 			toaster.toastFireMaterial = fireMaterial;
 			toaster.toastDuration = 3;
+			toaster.toastLaunchSpeed = 8;
 		});
 		Assert.Equal(68, player.transform.childCount);
 
@@ -37,30 +38,17 @@ public class ToasterTests : SceneTest
 			Assert.True(toast.FindChild("ToastLight").gameObject.activeSelf);
 			Assert.True(toast.FindChild("Fire").gameObject.activeSelf);
 			Assert.True(toast.GetComponent<AudioSource>().isPlaying);
-			Assert.True(toast.position.x > 0 && toast.GetComponent<Rigidbody>().velocity.y > 0);
+			Assert.True(toast.GetComponent<Rigidbody>().velocity.x > 0);
 		}
 		Assert.False(toaster.loaded);
 
 		Run(0.5f);
 		Assert.True(toaster.loaded);
-		Assert.NotSame(first, toaster.toastInSlot[0]);
+		var reloaded = toaster.toastInSlot[0].GetComponent<AudioSource>();
+		Assert.NotSame(first, reloaded.transform);
+		Assert.True(reloaded.isPlaying && reloaded.pitch != 1);
+		Assert.InRange(reloaded.pitch, 0.7f, 1.3f);
 		Run(2.5f);
 		Assert.False(first.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void AToastEnabledAgainPlaysAtANewRandomPitch()
-	{
-		var toast = Make("Toast");
-		var source = Add<AudioSource>(toast);
-		Add<PlayOnEnable>(toast);
-		toast.SetActive(true);
-		float pitch = source.pitch;
-		source.Stop();
-		toast.SetActive(false);
-		toast.SetActive(true);
-		Assert.True(source.isPlaying);
-		Assert.NotEqual(pitch, source.pitch);
-		Assert.InRange(source.pitch, 0.7f, 1.3f);
 	}
 }

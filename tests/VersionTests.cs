@@ -12,7 +12,7 @@ using Xunit;
 public class VersionTests : SceneTest, IDisposable
 {
 	const string Versions = "{\"motd\":\"Hello\",\"versions\":[" +
-		"{\"version\":\"1.0\",\"upgrade\":true,\"ui\":{\"Banner\":{\"text\":\"Upgrade!\"}}}," +
+		"{\"version\":\"1.0\",\"upgrade\":true}," +
 		"{\"version\":\"2.0\",\"upgrade\":false,\"link\":\"http://127.0.0.1/notes\",\"ui\":{\"Banner\":{\"active\":true,\"text\":\"Up to date\"}}}]}";
 	readonly HttpListener server = new HttpListener();
 	readonly string address;

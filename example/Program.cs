@@ -33,7 +33,9 @@ static class Program
 		var subtitleText = subtitle.AddComponent<Text>();
 		var reticle = Make("Reticle", Vector3.zero);
 		reticle.AddComponent<Cached>();
-		reticle.AddComponent<ProjectToMousePosition>().target = reticle.transform;
+		var crosshair = Make("Crosshair", Vector3.zero, reticle.transform);
+		crosshair.SetActive(true);
+		reticle.AddComponent<ProjectToMousePosition>().target = crosshair.transform;
 
 		// The toast prefab: kept inactive, as an asset is.
 		var toast = Make("Toast", Vector3.zero);

@@ -386,8 +386,12 @@ namespace UnityEngine
 			Time.realtimeSinceStartup += dt;
 			foreach (var b in Running())
 				if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
-			Run("FixedUpdate");
-			Physics.Simulate(Time.deltaTime);
+			// Fixed steps run on scaled time: none while the time scale stops it.
+			if (Time.deltaTime > 0)
+			{
+				Run("FixedUpdate");
+				Physics.Simulate(Time.deltaTime);
+			}
 			Run("Update");
 			foreach (var animator in Running().OfType<Animator>().Where(a => a.isActiveAndEnabled))
 				foreach (var behaviour in animator.behaviours.ToArray())

@@ -119,6 +119,9 @@ public class PlayerTests : SceneTest
 		var go = Make("Pauser");
 		Add<Pauser>(go);
 		go.SetActive(true);
+		var target = Make("Target").transform;
+		target.position = new Vector3(0, 10, 0);
+		var camera = MainCamera(target).transform;
 		Input.PressKey(KeyCode.P);
 		Engine.Step(0.02f);
 		float paused = Time.time;
@@ -128,9 +131,11 @@ public class PlayerTests : SceneTest
 		Input.PressKey(KeyCode.P);
 		Run(0.1f);
 		Assert.Equal(1, Time.timeScale);
+		target.position = new Vector3(5, 10, 0);
 		Input.PressKey(KeyCode.Escape);
 		Engine.Step(0.02f);
 		Assert.True(Application.hasQuit);
+		Assert.True(camera.position == target.position);
 	}
 
 	[Fact]

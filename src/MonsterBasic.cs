@@ -472,6 +472,11 @@ public class MonsterBasic : MonoBehaviour
             GetComponent<ContactDamager>().enabled = true;
         }
 
+        if (GetComponent<ContactDamagerTrigger>() != null)
+        {
+            GetComponent<ContactDamagerTrigger>().enabled = true;
+        }
+
         if (GetComponent<Rigidbody>() != null)
         {
             Rigidbody rigidbody = GetComponent<Rigidbody>();

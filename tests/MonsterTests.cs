@@ -75,6 +75,7 @@ public class MonsterTests : SceneTest
 		far.position = new Vector3(100, 0, 0);
 		var monster = Monster(new Vector3(10, 0, 0), m => m.wanderWaypoints = new[] { near, far });
 		var body = monster.GetComponent<Damageable>();
+		var bite = Add<ContactDamagerTrigger>(monster.gameObject);
 		Engine.Step(0.02f);
 		body.life = 0;
 
@@ -82,7 +83,7 @@ public class MonsterTests : SceneTest
 		Assert.False(monster.enabled || monster.GetComponent<NavMeshAgent>().enabled || monster.GetComponent<Collider>().enabled);
 		Assert.True(monster.GetComponent<Rigidbody>().isKinematic && monster.GetComponent<Animator>().GetBool("dead"));
 		Run(6.1f);
-		Assert.True(monster.enabled && monster.GetComponent<NavMeshAgent>().enabled && body.canBeDamaged && body.life == body.maxLife);
+		Assert.True(monster.enabled && bite.enabled && monster.GetComponent<NavMeshAgent>().enabled && body.canBeDamaged && body.life == body.maxLife);
 		Assert.True(Vector3.Distance(far.position, monster.transform.position) < 3.1f);
 	}
 

@@ -47,7 +47,9 @@ public class Damageable : MonoBehaviour {
 		if(hardBloodParticleSystem != null)
 			return hardBloodParticleSystem;
 
-		var go = (GameObject) Cached.cache[bloodParticleSystemName];
+		var go = Cached.Get(bloodParticleSystemName);
+		if(go == null)
+			return null;
 		return go.GetComponent<ParticleSystem>();
 	}
 

@@ -42,9 +42,12 @@ public class DisplayMessage : MonoBehaviour {
     IEnumerator DisplayerCoroutine(Message m)
     {
         var uiTextGameObject = Cached.Get(m.targetName);
-        var uiText = uiTextGameObject.GetComponent<Text>();
+        var uiText = uiTextGameObject != null ? uiTextGameObject.GetComponent<Text>() : null;
         if(uiText == null)
+        {
+            inMessage = false;
             yield break;
+        }
 
         lastText = uiText;
         uiText.CrossFadeAlpha(0, 0, false);
@@ -62,6 +65,7 @@ public class DisplayMessage : MonoBehaviour {
 	public void Interrupt()
 	{
 		StopAllCoroutines();
+		inMessage = false;
 		if(lastText != null)
 			lastText.CrossFadeAlpha(0, 0, true);
 	}

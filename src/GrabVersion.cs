@@ -61,7 +61,7 @@ public class GrabVersion : MonoBehaviour {
 
 	IEnumerator Timeout() {
 		yield return new WaitForSeconds(timeout);
-		if(!received) {
+		if(!received && !failed) {
 			Debug.Log("Timed out");
 			ProcessFailed();
 		}

@@ -166,7 +166,7 @@ public class MonsterBasic : MonoBehaviour
         UpdateAnimations();
       
         // Measured speed, not agent speed, drives both the animation and stuck detection.
-        actualSpeed = Vector3.Distance(lastPosition, transform.position) / Time.deltaTime;
+        actualSpeed = Time.deltaTime > 0 ? Vector3.Distance(lastPosition, transform.position) / Time.deltaTime : actualSpeed;
         // Below 1 unit/s counts as stuck, and once stuck time passes stuckTimeUntilJump a jump is
         // requested. Moving drains the timer at the same rate, clamped at zero.
         if (actualSpeed < 1)
@@ -287,12 +287,13 @@ public class MonsterBasic : MonoBehaviour
         if (target == null) return; 
 
         // Leads a moving target by half its velocity times the time to reach it at currentSpeed.
-        // At 30 units, speed 15 and target velocity 4, that is 2 s and a 4 unit lead.
+        // At 30 units, speed 15 and target velocity 4, that is 2 s and a 4 unit lead. From rest
+        // there is no lead.
         targetPosition = target.position + targetOffset;
 
         float distance = Vector3.Distance(target.position, transform.position);
 
-        if (target.GetComponent<Rigidbody>())
+        if (target.GetComponent<Rigidbody>() && currentSpeed > 0)
         {
             float time = distance / currentSpeed;
             targetPosition += target.GetComponent<Rigidbody>().velocity * time * 0.5f;

@@ -31,7 +31,7 @@ public class MonsterFootstepPitterPatter : MonoBehaviour
     void Update()
     {
         Vector3 position = transform.position;
-        float speed = Vector3.Distance(position, lastPosition) / Time.deltaTime;
+        float speed = Time.deltaTime > 0 ? Vector3.Distance(position, lastPosition) / Time.deltaTime : this.speed;
         // Smoothed at a rate of 3 per second so single-frame spikes do not toggle playback.
         this.speed = Mathf.Lerp(this.speed, speed, Time.deltaTime * 3);
         // With the defaults, a speed of 10.5 gives 0.5, and so a volume of 0.75.

@@ -80,9 +80,8 @@ public class DamageTests : SceneTest
 	[Fact]
 	public void DeathColliderKillsOnSolidCollisionAndOnTriggerEntry()
 	{
-		var blood = Blood();
-		var solid = Body(9, blood);
-		var entering = Body(9, blood);
+		var solid = Body(9, null);
+		var entering = Body(9, null);
 		bool died = false;
 		solid.deathEvent.AddListener(() => died = true);
 		var lava = Make("Lava");
@@ -100,8 +99,7 @@ public class DamageTests : SceneTest
 	[Fact]
 	public void UndamageableKeepsLifeAndRegenerationSkipsTheDead()
 	{
-		var blood = Blood();
-		var body = Body(9, blood);
+		var body = Body(9, null);
 		body.canBeDamaged = false;
 		body.regeneration = 10;
 		Engine.Step(0.1f);

@@ -21,7 +21,7 @@ public class MonsterTests : SceneTest
 	public void ChasesPreyInReachFasterWhileFar()
 	{
 		var prey = Player(new Vector3(200, 0, 0));
-		var monster = Monster(Vector3.zero, m => m.scanRadius = 60);
+		var monster = Monster(Vector3.zero, m => { m.scanRadius = 60; m.wanderSpeed = 0; m.jumpVelocity = 0; });
 		var nav = monster.GetComponent<NavMeshAgent>();
 		Run(1);
 		Assert.Equal(0, monster.state);
@@ -100,6 +100,7 @@ public class MonsterTests : SceneTest
 		Assert.True(audio.isPlaying);
 		Assert.InRange(audio.volume, 0.7f, 0.8f);
 		float time = audio.time;
+		Engine.Step(0);
 		Run(2);
 		Assert.False(audio.isPlaying);
 		Assert.Equal(0.5f, audio.volume, 2);

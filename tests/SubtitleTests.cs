@@ -20,6 +20,10 @@ public class SubtitleTests : SceneTest
 		Assert.Equal(1, text.alpha);
 		DisplayMessage.Stop();
 		Assert.Equal(0, text.alpha);
+		DisplayMessage.Show("Missing", "");
+		DisplayMessage.Show("Subtitle", "one");
+		Run(0.04f);
+		Assert.Equal("one", text.text);
 	}
 
 	[Fact]

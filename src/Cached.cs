@@ -30,7 +30,7 @@ public class Cached : MonoBehaviour {
 		GameObject go = null;
 		if(cache.ContainsKey(name))
 		{
-			go = (GameObject) cache[name];
+			go = cache[name];
 		}
 		else
 		{

@@ -123,7 +123,7 @@ public class GrabVersion : MonoBehaviour {
 			var propertyObj = versionsArray[i];
 			
 
-			v = (bool)(propertyObj["version"]) ? propertyObj["version"].str : null;
+			v = propertyObj["version"] ? propertyObj["version"].str : null;
 			versionInfo = propertyObj;
 			upgrade = propertyObj["upgrade"].b;
 

@@ -52,9 +52,7 @@ public class IntervalSequence : MonoBehaviour {
 	{
 		if(Time.time > nextStepTime)
 		{
-			int stepCached = stepNumber;
-
-			steps[stepCached].After();
+			steps[stepNumber].After();
 			if(backwards)
 			{
 				stepNumber--;

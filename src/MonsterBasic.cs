@@ -207,7 +207,6 @@ public class MonsterBasic : MonoBehaviour
     {
         if (!nav.isActiveAndEnabled) return;
 
-        Vector3 source = rb.position;
         Vector3 target = nav.hasPath ? nav.path.corners[0] : nav.destination;
         Vector3 direction = (target - rb.position);
         // The direction is flattened so steering never tilts the body.

@@ -31,7 +31,7 @@ public class DoorCollider : MonoBehaviour {
 
 	void OnCollisionEnter(Collision collision)
 	{
-		if(collision.gameObject.layer != 8)
+		if(collision.gameObject.layer != PLAYER_LAYER)
 			return;
 		if(opened)
 			return;

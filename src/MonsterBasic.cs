@@ -413,25 +413,25 @@ public class MonsterBasic : MonoBehaviour
             Transform longest = null;
             HashSet<GameObject> player_set = LayerCached.GetLayerSet(PLAYER_LAYER);
 
-            foreach (Transform transform in wanderWaypoints)
+            foreach (Transform waypoint in wanderWaypoints)
             {
-                Vector3 point = transform.position;
+                Vector3 point = waypoint.position;
 
-                float min = 0;
+                float farthest = 0;
                 foreach (GameObject obj in player_set)
                 {
                     Vector3 a = obj.transform.position;
                     float distance = Vector3.SqrMagnitude(a - point);
-                    if (distance > min)
+                    if (distance > farthest)
                     {
-                        min = distance;
+                        farthest = distance;
                     }
                 }
 
-                if (min > max)
+                if (farthest > max)
                 {
-                    longest = transform;
-                    max = min;
+                    longest = waypoint;
+                    max = farthest;
                 }
             }
 

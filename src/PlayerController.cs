@@ -79,11 +79,11 @@ public class PlayerController : MonoBehaviour
             // input, the current facing is kept.
             if (movement != Vector2.zero)
             {
-                Vector3 moveMent = Vector3.zero;
-                moveMent.x = movement.x;
-                moveMent.z = movement.y;
+                Vector3 direction = Vector3.zero;
+                direction.x = movement.x;
+                direction.z = movement.y;
 
-                rotation = Quaternion.LookRotation(moveMent);
+                rotation = Quaternion.LookRotation(direction);
                 rotation = Quaternion.Slerp(rb.rotation, rotation, (5) * Time.deltaTime);
                 rb.MoveRotation(rotation);
             }
@@ -122,10 +122,10 @@ public class PlayerController : MonoBehaviour
         // Movement is projected onto the facing axes, so the animation shows forward and strafe
         // relative to where the player looks.
         float forwardMovement = Vector3.Dot(forward, dir);
-        float strafingMomvement = Vector3.Dot(right, dir);
+        float strafingMovement = Vector3.Dot(right, dir);
 
         anim.SetFloat("forward", forwardMovement * currentSpeed, 0.05f, Time.deltaTime);
-        anim.SetFloat("strafe", strafingMomvement * currentSpeed, 0.05f, Time.deltaTime);
+        anim.SetFloat("strafe", strafingMovement * currentSpeed, 0.05f, Time.deltaTime);
         anim.SetBool("grounded", grounded);
     }
 

@@ -23,8 +23,8 @@ public class LightFade : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		intensity = Mathf.MoveTowards(intensity, fadeTo, fadeRate * Time.deltaTime);
-		float ri2 = 1 + flickerIntensity * (Mathf.PerlinNoise(flickerTimeOffset + Time.time * flickerRate, 0) - .5f);
-		float ri3 = 1 + flickerIntensity2 * (Mathf.PerlinNoise(flickerTimeOffset + Time.time * flickerRate2, 0) - .5f);
-		myLight.intensity = intensity * ri2 * ri3;
+		float flicker = 1 + flickerIntensity * (Mathf.PerlinNoise(flickerTimeOffset + Time.time * flickerRate, 0) - .5f);
+		float flicker2 = 1 + flickerIntensity2 * (Mathf.PerlinNoise(flickerTimeOffset + Time.time * flickerRate2, 0) - .5f);
+		myLight.intensity = intensity * flicker * flicker2;
 	}
 }
